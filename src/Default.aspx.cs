@@ -101,7 +101,7 @@ public partial class Default : System.Web.UI.Page
                 // After the row is inserted, the client script moves the selection down from the
                 // cell id passed as the command argument. The delay lets the rebound grid render
                 // first.
-                selectFirstCell = "setTimeout( function () { selectedCellId='" + e.CommandArgument.ToString() + "'; MoveDown();},100);";
+                selectFirstCell = "setTimeout( function () { selectedCellId='" + System.Web.HttpUtility.JavaScriptStringEncode(e.CommandArgument.ToString()) + "'; MoveDown();},100);";
                 ScriptManager.RegisterStartupScript(Page, Page.GetType(), "selectCell", selectFirstCell, true);
                 ViewState["inserted"] = true;
                 break;
@@ -175,14 +175,14 @@ public partial class Default : System.Web.UI.Page
         {
             if (NewRowsCount > 0)
             {
-                SqlCommand command = new SqlCommand(INSERT_QUERY, conn);
+                SqlCommand command = new SqlCommand(INSERT_QUERY + ";SELECT SCOPE_IDENTITY()", conn);
                 conn.Open();
                 for (int i = 0; i < NewRowsCount; i++)
                 {
-                    // Each run inserts one all-blank row. Their contents reach the database only
-                    // when UpdateDatabase later matches them by EmployeeID, so this must run
-                    // before UpdateDatabase.
-                    command.ExecuteScalar();
+                    // Each run inserts one all-blank row and gives its identity to the matching new
+                    // DataRow. Their contents reach the database only when UpdateDatabase later
+                    // matches them by EmployeeID, so this must run before UpdateDatabase.
+                    GridSource.Rows[GridSource.Rows.Count - NewRowsCount + i]["EmployeeID"] = command.ExecuteScalar();
                 }
                 // Reset only after every insert has succeeded. If one insert throws, the count
                 // stays and the next Save inserts that many rows again.
@@ -196,7 +196,7 @@ public partial class Default : System.Web.UI.Page
     private void AddNewRowInDataTable()
     {
         //Get EmployeeId value from the last row
-        int lastEmployeeID = Convert.ToInt32(GridSource.Rows[GridSource.Rows.Count - 1]["EmployeeID"].ToString());
+        int lastEmployeeID = GridSource.Rows.Count == 0 ? 0 : Convert.ToInt32(GridSource.Rows[GridSource.Rows.Count - 1]["EmployeeID"].ToString());
 
         NewRowsCount = NewRowsCount + 1;
 

@@ -42,9 +42,9 @@ async function open() {
 
 const values = page => page.locator('#RadGrid1 input').evaluateAll(inputs => inputs.map(input => input.value));
 
-async function addRow(page) {
+async function addRow(page, row = 3) {
     await page.click('input[value="Add row"]');
-    await page.waitForSelector('#RadGrid1_r3_EmployeeID');
+    await page.waitForSelector(`#RadGrid1_r${row}_EmployeeID`);
 }
 
 async function edit(page, id, text) {
@@ -88,6 +88,14 @@ test('Down on the last row adds a row and selects its cell', async () => {
     await page.click('#RadGrid1_r2_Title');
     await page.keyboard.press('ArrowDown');
     await page.waitForSelector('#RadGrid1_r3_Title.selected');
+    // The command's argument reaches the startup script as a string, quotes and all.
+    const errors = [];
+    page.on('pageerror', error => errors.push(error));
+    await page.evaluate(() => fireCommand('InsertNewRow', "it's"));
+    await page.waitForSelector('#RadGrid1_r4_EmployeeID');
+    await page.waitForLoadState();
+    assert.deepStrictEqual(errors, []);
+    await page.waitForSelector('.selected');
 });
 
 test('"Save" stores an edit and a new row', async () => {
@@ -106,4 +114,16 @@ test('a Save with no new rows inserts none and still stores the edit', async () 
     await save(page);
     const saved = await values(await open());
     assert.deepStrictEqual([saved.length, saved[6]], [4 * 11, 'York']);
+});
+
+test('"Save" after another user saved a new row keeps both rows', async () => {
+    const page = await open(), other = await open();
+    await addRow(other, 4);
+    await edit(other, '#RadGrid1_r4_LastName', 'Bell');
+    await save(other);
+    await addRow(page, 4);
+    await edit(page, '#RadGrid1_r4_LastName', 'Newman');
+    await save(page);
+    const saved = await values(await open());
+    assert.deepStrictEqual([saved.length, saved[4 * 11 + 1], saved[5 * 11 + 1]], [6 * 11, 'Bell', 'Newman']);
 });

@@ -33,7 +33,8 @@ public class SqlCommand
 
     public SqlCommand(string commandText, SqlConnection connection)
     {
-        Command = new SqliteCommand(commandText, connection.Connection);
+        // SQL Server's SCOPE_IDENTITY() is SQLite's last_insert_rowid().
+        Command = new SqliteCommand(commandText.Replace("SCOPE_IDENTITY()", "last_insert_rowid()"), connection.Connection);
         Parameters = new SqlParameterCollection(Command.Parameters);
     }
 
