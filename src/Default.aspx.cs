@@ -37,21 +37,21 @@ public partial class Default : System.Web.UI.Page
     {
         get
         {
-            // NewRowsCount lives under the session key "key". It counts rows added to the
-            // DataTable since the last Save, and Save uses it to insert the same number of rows.
-            if (Session["key"] != null)
+            // NewRowsCount counts rows added to the DataTable since the last Save, and Save uses it
+            // to insert the same number of rows.
+            if (Session["NewRowsCount"] != null)
             {
-                return Convert.ToInt32(Session["key"].ToString());
+                return Convert.ToInt32(Session["NewRowsCount"].ToString());
             }
             else
             {
-                Session["key"] = 0;
+                Session["NewRowsCount"] = 0;
                 return 0;
             }
         }
         set
         {
-            Session["key"] = value;
+            Session["NewRowsCount"] = value;
         }
     }
 
