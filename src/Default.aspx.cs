@@ -95,7 +95,7 @@ public partial class Default : System.Web.UI.Page
 
         switch (e.CommandName)
         {
-            //inert new row at the specified index
+            //insert a new row at the end
             case "InsertNewRow":
                 AddNewRowInDataTable();
                 // After the row is inserted, the client script moves the selection down from the
